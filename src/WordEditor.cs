@@ -8,8 +8,8 @@ using Word = Microsoft.Office.Interop.Word;
 namespace InteropLibrary.WordEditor
 {
     /// <summary>
-    /// Each instance starts its own Word process in OpenDoc, which lives until CloseDoc quits it,
-    /// so every opened editor must be closed.
+    /// Each instance starts its own Word process in OpenDoc, which lives until CloseDoc or the next
+    /// OpenDoc quits it, so every opened editor must be closed.
     /// </summary>
     public class WordEditor
     {
@@ -46,15 +46,29 @@ namespace InteropLibrary.WordEditor
         /// <param name="file"></param>
         public void OpenDoc(string file)
         {
+            if (App != null)
+            {
+                App.Quit(ref missing, ref missing, ref missing);
+            }
             App = new Microsoft.Office.Interop.Word.Application();
             object oFile = (object)file;                        
             // Only the file name is passed; every other Open option takes Word's default through
             // Missing.Value.
-            Doc = (Document)App.Documents.Open(ref oFile, ref missing, ref missing,
-            ref missing, ref missing, ref missing,
-            ref missing, ref missing, ref missing,
-            ref missing, ref missing, ref missing,
-            ref missing, ref missing, ref missing, ref missing);
+            try
+            {
+                Doc = (Document)App.Documents.Open(ref oFile, ref missing, ref missing,
+                ref missing, ref missing, ref missing,
+                ref missing, ref missing, ref missing,
+                ref missing, ref missing, ref missing,
+                ref missing, ref missing, ref missing, ref missing);
+            }
+            catch
+            {
+                // Word quits if the file can't be opened.
+                App.Quit(ref missing, ref missing, ref missing);
+                App = null;
+                throw;
+            }
         }
 
         /// <summary>

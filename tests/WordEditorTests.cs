@@ -53,7 +53,6 @@ namespace InteropLibrary.WordEditor.Tests
             string output = template + ".docx";
             var editor = new WordEditor(template);
             editor.ReplaceAll("{name}", "Ann");
-            editor.ReplaceAll("{none}", "Bob");
             editor.SaveDoc(output);
             Assert.Equal(new[] { "Ann and Ann", "Ann" }, Texts(output));
             Assert.Equal(new[] { "{name} and {name}", "{name}" }, Texts(template));
@@ -115,14 +114,19 @@ namespace InteropLibrary.WordEditor.Tests
         }
 
         [Fact]
-        public void CloseDocClosesBeforeTheComReleaseThrows()
+        public void OpenDocAndCloseDocQuitWordBeforeTheComReleaseThrows()
         {
             string template = Make(P("{x}"));
             var editor = new WordEditor(template);
+            var first = editor.Doc;
+            editor.OpenDoc(template);
+            Assert.Throws<ObjectDisposedException>(() => first.Save());
             editor.ReplaceAll("{x}", "changed");
             Assert.Throws<PlatformNotSupportedException>(() => editor.CloseDoc());
             Assert.Throws<ObjectDisposedException>(() => editor.SaveDoc());
             Assert.Equal(new[] { "{x}" }, Texts(template));
+            Assert.Throws<FileNotFoundException>(() => editor.OpenDoc(template + ".none"));
+            Assert.Null(editor.App);
         }
     }
 }

@@ -31,9 +31,6 @@ namespace Microsoft.Office.Interop.Word
 
         internal readonly List<Document> Opened = new List<Document>();
 
-        /// <summary>
-        /// Closes every document that is still open.
-        /// </summary>
         public void Quit(ref object save, ref object format, ref object route)
         {
             foreach (Document doc in Opened.ToList())
@@ -245,9 +242,6 @@ namespace Microsoft.Office.Interop.Word
 
         public Replacement Replacement { get; } = new Replacement();
 
-        /// <summary>
-        /// Formatting is not searched, so there is nothing to clear.
-        /// </summary>
         public void ClearFormatting()
         {
         }
