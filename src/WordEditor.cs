@@ -51,12 +51,12 @@ namespace InteropLibrary.WordEditor
                 App.Quit(ref missing, ref missing, ref missing);
             }
             App = new Microsoft.Office.Interop.Word.Application();
-            object oFile = (object)file;                        
+            object oFile = file;
             // Only the file name is passed; every other Open option takes Word's default through
             // Missing.Value.
             try
             {
-                Doc = (Document)App.Documents.Open(ref oFile, ref missing, ref missing,
+                Doc = App.Documents.Open(ref oFile, ref missing, ref missing,
                 ref missing, ref missing, ref missing,
                 ref missing, ref missing, ref missing,
                 ref missing, ref missing, ref missing,
@@ -85,7 +85,7 @@ namespace InteropLibrary.WordEditor
         /// <param name="file"></param>
         public void SaveDoc(string file)
         {
-            object oFile = (object)file;
+            object oFile = file;
             Doc.SaveAs(ref oFile, ref missing, ref missing, ref missing, ref missing,
                 ref missing, ref missing, ref missing, ref missing, ref missing,
                 ref missing, ref missing, ref missing, ref missing, ref missing,
