@@ -142,8 +142,7 @@ namespace InteropLibrary.WordEditor
         /// </summary>
         public void ReplaceOne(string oldValue, string newValue)
         {
-            object wdReplace = WdReplace.wdReplaceOne;
-            Replace(oldValue, newValue, wdReplace);
+            Replace(oldValue, newValue, WdReplace.wdReplaceOne);
         }
 
         /// <summary>
@@ -151,8 +150,7 @@ namespace InteropLibrary.WordEditor
         /// </summary>
         public void ReplaceAll(string oldValue, string newValue)
         {
-            object wdReplace = WdReplace.wdReplaceAll;
-            Replace(oldValue, newValue, wdReplace);
+            Replace(oldValue, newValue, WdReplace.wdReplaceAll);
         }
 
         /// <summary>
