@@ -264,9 +264,8 @@ namespace InteropLibrary.WordEditor
             object oUnit = Microsoft.Office.Interop.Word.WdUnits.wdRow;
             App.Selection.EndKey(ref oUnit, ref missing);
             App.Selection.GoToNext(Word.WdGoToItem.wdGoToLine);
-            // This value is passed unchanged as the break type for InsertBreak.
-            object var = 7;
-            this.App.Selection.InsertBreak(ref var);
+            object oBreak = Word.WdBreakType.wdPageBreak;
+            this.App.Selection.InsertBreak(ref oBreak);
         }
     }
 }

@@ -18,6 +18,8 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdGoToItem { wdGoToLine = 3 }
 
+    public enum WdBreakType { wdPageBreak = 7 }
+
     public class Application
     {
         public Application()
@@ -193,7 +195,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         /// <summary>
-        /// Puts a paragraph holding a page break (type 7, the only one passed) in at the cursor.
+        /// Puts a paragraph holding a page break (wdPageBreak, the only type passed) in at the cursor.
         /// </summary>
         public void InsertBreak(ref object type)
         {
